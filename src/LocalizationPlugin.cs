@@ -13,7 +13,7 @@ using TMPro;
 namespace ArabicLocalizationMod
 {
     /// <summary>
-    /// The plugin that BepInEx starts: holds the settings, translations and font that the patches use.
+    /// Started by BepInEx; holds the settings, translations and font that the patches use.
     /// </summary>
     [BepInPlugin(GUID, "Arabic Localization", "1.0.0")]
     public class LocalizationPlugin : BaseUnityPlugin
@@ -40,10 +40,10 @@ namespace ArabicLocalizationMod
         void Awake()
         {
             Logger = base.Logger;
-            EnableStringExtraction = Config.Bind("General", "EnableStringExtraction", false, "Record dialogue IDs without translation in untranslated.txt");
-            UseKeyOnlyTranslation = Config.Bind("General", "UseKeyOnlyTranslation", false, "Translate shown texts by regex.txt only");
+            EnableStringExtraction = Config.Bind("General", "EnableStringExtraction", false, "Record untranslated dialogue IDs");
+            UseKeyOnlyTranslation = Config.Bind("General", "UseKeyOnlyTranslation", false, "Skip strings.txt");
             EnableShaping = Config.Bind("General", "EnableShaping", true, "Join the Arabic letters");
-            EnableRTL = Config.Bind("General", "EnableRTL", true, "Lay Arabic text out right to left");
+            EnableRTL = Config.Bind("General", "EnableRTL", true, "Right to left");
             CustomFontSizeMultiplier = Config.Bind("General", "CustomFontSizeMultiplier", 1.0f, "Scale of Arabic text");
 
             foreach (var pair in ReadPairs("dialogue.txt")) TranslatedDictionary[pair.Key] = pair.Value.Split('\n');
@@ -54,11 +54,11 @@ namespace ArabicLocalizationMod
             CustomArabicFont = AssetBundle.LoadFromFile(Path.Combine(folder, "arabicfont"))?.LoadAllAssets<TMP_FontAsset>().FirstOrDefault();
             if (CustomArabicFont == null)
             {
-                Logger.LogWarning("[LocalizationMod] No Arabic font bundle 'arabicfont' found; the game keeps its fonts.");
+                Logger.LogWarning("[LocalizationMod] No Arabic font in arabicfont; the game keeps its fonts.");
             }
 
             new Harmony(GUID).PatchAll();
-            Logger.LogInfo($"[LocalizationMod] Loaded {TranslatedDictionary.Count} dialogues, {TranslatedStringToString.Count} strings, {RegexTranslations.Count} patterns, {UntranslatedText.Count} untranslated.");
+            Logger.LogInfo($"[LocalizationMod] Loaded {TranslatedDictionary.Count} dialogues, {TranslatedStringToString.Count} strings, {RegexTranslations.Count} patterns.");
         }
 
         /// <summary>

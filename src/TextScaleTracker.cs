@@ -25,7 +25,6 @@ namespace ArabicLocalizationMod
 
         public void RestoreScale(TMP_Text text)
         {
-            if (!scaled) return;
             text.fontSizeMin = originalMin;
             text.fontSizeMax = originalMax;
             scaled = false;

@@ -7,13 +7,11 @@ namespace ArabicSupport
 {
     public static class ArabicFixer
     {
-        // How many forms each letter from U+0621 to U+064A has in Presentation Forms-B: 4 for letters
-        // that join on both sides, 2 for those that join only the letter before, 1 for hamza, 0 for none.
+        // Forms of each letter U+0621-U+064A in Presentation Forms-B: 4 if it joins both sides, 2 if it
+        // joins only the letter before, 1 for hamza, 0 for none.
         const string FormCounts = "122224242444442222444444440000004444444224";
 
-        /// <summary>
-        /// Text inside rich-text tags is left alone, so tags such as size=125% keep their digits.
-        /// </summary>
+        // Rich-text tags are left alone, so a size=125% tag keeps its digits.
         public static string FixShapeOnly(string str, bool showTashkeel, bool useHinduNumbers)
         {
             var result = new StringBuilder(str.Length);

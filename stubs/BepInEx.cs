@@ -1,5 +1,4 @@
-// Stand-in for BepInEx, the plugin loader: the plugin attribute and base class, settings kept in memory
-// and a logger that writes to the console.
+// Stand-in for BepInEx, the plugin loader: plugin attribute and base class, settings in memory, a console logger.
 using System;
 using System.Reflection;
 using BepInEx.Configuration;
@@ -7,7 +6,6 @@ using BepInEx.Logging;
 
 namespace BepInEx
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
         public string Name;

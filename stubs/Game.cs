@@ -10,7 +10,7 @@ public class DialogueManager : MonoBehaviour
     public TMP_FontAsset CurrentFont;
     public TMP_FontAsset CurrentBossFont;
 
-    // The patched methods are kept out of line so that callers go through Harmony's patches.
+    // Kept out of line so that callers go through Harmony's patches.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public string[] GetLines(string id) => Lines.TryGetValue(id, out string[] lines) ? lines : null;
 

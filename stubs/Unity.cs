@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): just the objects, components and asset bundle
-// that the mod touches. Nothing is drawn.
+// Stand-in for the Unity engine: the objects, components and asset bundle that the mod uses; nothing is drawn.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -33,9 +32,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
-        /// <summary>
-        /// Like the engine, calls the new component's Awake once it is attached.
-        /// </summary>
+        // As the engine does, the new component's Awake is called.
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T { gameObject = this };
@@ -47,15 +44,11 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        /// <summary>
-        /// Gives null where there is no such file, as Unity does.
-        /// </summary>
+        // Null where there is no such file, as in Unity.
         public static AssetBundle LoadFromFile(string path) =>
             File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
 
-        /// <summary>
-        /// The bundle file's content isn't read: it yields one asset of the asked type, named after the bundle.
-        /// </summary>
+        // The file isn't read: it holds one asset of each type, named after the bundle.
         public T[] LoadAllAssets<T>() where T : Object, new() => new[] { new T { name = name } };
     }
 }
